@@ -47,6 +47,11 @@ namespace NinjaTrader.NinjaScript.Indicators
 		/// seen. It starts at 0.0, so on the first bar the slope is judged against zero.
 		/// </summary>
 		private double		ptsi = 0.0;
+		/// <summary>
+		/// The main value at the latest tick of the bar being formed. It becomes ptsi on the next
+		/// bar's first tick.
+		/// </summary>
+		private double		tsi = 0.0;
 
       /// <summary>
       /// Stays -1 until DataLoaded. If init fails it stays negative, and OnBarUpdate still passes
@@ -158,6 +163,13 @@ namespace NinjaTrader.NinjaScript.Indicators
 			ma  = DRANOVAN_IndicatorValue(ind_id, 1);
 			side = DRANOVAN_IndicatorValue(ind_id, 2);
 
+			if (IsFirstTickOfBar)
+				ptsi = tsi;
+			// A forming bar comes again on each price change, so the plots set by an earlier tick
+			// are unset before this tick sets its own.
+			Magenta.Reset(); PosAbove.Reset(); NegAbove.Reset(); PosBelow.Reset(); NegBelow.Reset();
+			AboveMA.Reset(); BelowMA.Reset(); Sideways.Reset(); NotSideways.Reset();
+
 			// Value 3 overrides the slope coloring: when it is nonzero, only Magenta is set for
 			// this bar.
 			if (DRANOVAN_IndicatorValue(ind_id, 3) != 0)
@@ -184,9 +196,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 			else
 				NotSideways[0] = 0;
 
-			// This is updated on every tick, so on an intrabar update the next tick compares
-			// against the last tick, not the previous closed bar.
-			ptsi = val;
+			// Every tick of the bar overwrites this, so the next bar compares against this bar's
+			// last value.
+			tsi = val;
 		}
 
 		[Display(	Name="Raw", Order=1, GroupName="Parameters")]

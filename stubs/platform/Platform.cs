@@ -101,7 +101,8 @@ namespace NinjaTrader.NinjaScript
 	{
 		SetDefaults,
 		DataLoaded,
-		Historical
+		Historical,
+		Transition
 	}
 
 	public enum Calculate
@@ -156,6 +157,14 @@ namespace NinjaTrader.NinjaScript
 		{
 			return points.ContainsKey(owner.CurrentBar - barsAgo);
 		}
+
+		/// <summary>
+		/// Unsets the current bar's point.
+		/// </summary>
+		public void Reset()
+		{
+			points.Remove(owner.CurrentBar);
+		}
 	}
 
 	/// <summary>
@@ -166,6 +175,7 @@ namespace NinjaTrader.NinjaScript
 	public abstract class IndicatorBase
 	{
 		private readonly Dictionary<int, Brush> barBrushes = new Dictionary<int, Brush>();
+		private int lastUpdatedBar = -1;
 
 		protected IndicatorBase()
 		{
@@ -198,6 +208,7 @@ namespace NinjaTrader.NinjaScript
 		public BarsPeriod BarsPeriod { get; set; }
 		public Bars Bars { get; private set; }
 		public int CurrentBar { get; set; }
+		public bool IsFirstTickOfBar { get; private set; }
 
 		public Series<DateTime> Time { get; private set; }
 		public Series<double> Open { get; private set; }
@@ -270,10 +281,13 @@ namespace NinjaTrader.NinjaScript
 		}
 
 		/// <summary>
-		/// Hands the study the bar at CurrentBar.
+		/// Hands the study the bar at CurrentBar; called again for the same bar, it is a later tick
+		/// of that bar.
 		/// </summary>
 		public void Update()
 		{
+			IsFirstTickOfBar = CurrentBar != lastUpdatedBar;
+			lastUpdatedBar = CurrentBar;
 			OnBarUpdate();
 		}
 	}
