@@ -75,6 +75,8 @@ namespace Example
 					shown.Add("bar=" + indicator.BarBrush);
 				Console.WriteLine("{0:yyyy-MM-dd} {1}", indicator.Time[0], string.Join(" ", shown));
 			}
+			// The historical bars are done; the last one stays the current bar.
+			indicator.SetState(State.Transition);
 
 			Console.WriteLine("{0} lines drawn", indicator.Lines.Count);
 			foreach (Line line in indicator.Lines.Values.Take(3))

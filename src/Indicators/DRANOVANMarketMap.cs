@@ -30,8 +30,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 		private double	ptsi = 0;
 		private bool	dataHasLoaded = false;
 		/// <summary>
-		/// Becomes true once the study reaches Historical, which lets OnBarUpdate redraw the map on
-		/// each update.
+		/// Becomes true once the historical bars are done, which lets OnBarUpdate redraw the map on
+		/// each real-time update.
 		/// </summary>
 		private bool	hasTransitioned = false;
 
@@ -87,10 +87,12 @@ namespace NinjaTrader.NinjaScript.Indicators
                 }
 			}
 
-			// Draws an initial map when historical processing starts.
-			if (State == State.Historical)
+			// Draws an initial map once the historical bars have all gone to the library.
+			if (State == State.Transition)
 			{
 				hasTransitioned = true;
+				// With fewer bars than the offsets, the lines would start before the first bar.
+				if (CurrentBar < Math.Max(Bar1, Bar2)) return;
 				ptsi = DRANOVAN_IndicatorValue(ind_id, 0);
 				double pts;
 				// Bin height is the range divided by NumBins; a low of 100, a high of 110 and 50
@@ -156,8 +158,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 			}
 
 			// Rebuilds every bin on each tick once the historical draw has happened, using the
-			// same layout rules as the initial draw.
-			if (hasTransitioned)
+			// same layout rules as the initial draw, when there are bars back to both offsets.
+			if (hasTransitioned && CurrentBar >= Math.Max(Bar1, Bar2))
 			{
 				ptsi = DRANOVAN_IndicatorValue(ind_id, 0);
 				double pts;
