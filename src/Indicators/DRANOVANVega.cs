@@ -131,20 +131,20 @@ namespace NinjaTrader.NinjaScript.Indicators
         protected override void OnBarUpdate()
         {
 			DateTime dt;
-			Int32 t;
-			Int32 e;
+			Int32 etime;
+			Int32 edate;
 
 			dt = Time[0];
 			// Time packed as HHMMSS, e.g. 14:05:09 becomes 140509.
-			t = (Int32)(dt.Hour*10000 + dt.Minute*100 + dt.Second);
+			etime = dt.Hour*10000 + dt.Minute*100 + dt.Second;
 			// Date packed as YYYYMMDD, e.g. 2 March 2021 becomes 20210302.
-			e = (Int32)(dt.Year*10000 + dt.Month*100 + dt.Day);
+			edate = dt.Year*10000 + dt.Month*100 + dt.Day;
 
 			// The bar must be sent before the values below are read; a negative result is logged
 			// on every bar, yet the values are still read.
 			if(DRANOVAN_IndicatorSetBar(ind_id,
-						(int )CurrentBar,
-						(int )e, (int )t,
+						CurrentBar,
+						edate, etime,
 						Open[0], High[0], Low[0], Close[0], Volume[0], 0.0) < 0) {
 				is_error = 1;
 				err_str = "INDICATOR NOT ENTITLED. For help, please email helpdesk@support.example";
