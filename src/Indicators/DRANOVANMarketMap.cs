@@ -27,7 +27,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		/// <summary>
 		/// The lowest price of the map, read from value id 0.
 		/// </summary>
-		private double	ptsi = 0;
+		private double	lowPrice = 0;
 		private bool	dataHasLoaded = false;
 		/// <summary>
 		/// Becomes true once the historical bars are done, which lets OnBarUpdate redraw the map on
@@ -93,11 +93,11 @@ namespace NinjaTrader.NinjaScript.Indicators
 				hasTransitioned = true;
 				// With fewer bars than the offsets, the lines would start before the first bar.
 				if (CurrentBar < Math.Max(Bar1, Bar2)) return;
-				ptsi = DRANOVAN_IndicatorValue(ind_id, 0);
-				double pts;
+				lowPrice = DRANOVAN_IndicatorValue(ind_id, 0);
+				double binHeight;
 				// Bin height is the range divided by NumBins; a low of 100, a high of 110 and 50
 				// bins give 0.2, so bin i sits at 100 + 0.2*i.
-				pts = (DRANOVAN_IndicatorValue(ind_id, 1) - ptsi)/NumBins;
+				binHeight = (DRANOVAN_IndicatorValue(ind_id, 1) - lowPrice)/NumBins;
 
 				double x = Math.Abs(Bar1 - Bar2);
 				for (int i=0; i < NumBins; i++)
@@ -107,7 +107,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 					// capped at 200 by its Range.
 					double val = DRANOVAN_IndicatorValue(ind_id, 100+i);
 					int archetype = (int)DRANOVAN_IndicatorValue(ind_id, 500+i);
-					double y = ptsi + pts*i;
+					double y = lowPrice + binHeight*i;
 					// Line length is the weight times the span between Bar1 and Bar2, at least 1
 					// bar; a weight of 0.4 over a span of 50 gives 20.
 					int dx = (int)(val*x); if (dx < 1) {dx = 1;}
@@ -120,15 +120,15 @@ namespace NinjaTrader.NinjaScript.Indicators
 						case 2: red = 0; grn = 255; blu = 255; break;
 						default: red = 0; grn = 0; blu = 255; break;
 					}
-					int y1, y2;
+					int endBarsAgo, startBarsAgo;
 					// The line always starts at Bar1 and extends toward Bar2; with Bar1 50, Bar2 0
 					// and dx 20 it runs from 30 to 50 bars ago.
 					if (Bar1 < Bar2) {
-						y1 = Bar1 + dx;
-						y2 =  Bar1;
+						endBarsAgo = Bar1 + dx;
+						startBarsAgo =  Bar1;
 					} else {
-						y1 = Bar1;
-						y2 =  Bar1 - dx;
+						endBarsAgo = Bar1;
+						startBarsAgo =  Bar1 - dx;
 					}
 					System.Windows.Media.Brush penbrush;
 					penbrush = new SolidColorBrush(System.Windows.Media.Color.FromRgb((byte)red, (byte)grn, (byte)blu));
@@ -136,7 +136,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 					penbrush.Freeze();
 					// The tag is the bin index, so each redraw replaces the same NumBins lines
 					// instead of adding new ones.
-					Draw.Line(this, i.ToString(), false, y2, y, y1, y, penbrush, DashStyleHelper.Solid, 1);
+					Draw.Line(this, i.ToString(), false, startBarsAgo, y, endBarsAgo, y, penbrush, DashStyleHelper.Solid, 1);
 				}
 			}
 		}
@@ -161,9 +161,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 			// same layout rules as the initial draw, when there are bars back to both offsets.
 			if (hasTransitioned && CurrentBar >= Math.Max(Bar1, Bar2))
 			{
-				ptsi = DRANOVAN_IndicatorValue(ind_id, 0);
-				double pts;
-				pts = (DRANOVAN_IndicatorValue(ind_id, 1) - ptsi) / NumBins;
+				lowPrice = DRANOVAN_IndicatorValue(ind_id, 0);
+				double binHeight;
+				binHeight = (DRANOVAN_IndicatorValue(ind_id, 1) - lowPrice) / NumBins;
 
 				double x = Math.Abs(Bar1 - Bar2);
 				for (int i = 0; i < NumBins; i++)
@@ -171,7 +171,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 					int red, grn, blu;
 					double val = DRANOVAN_IndicatorValue(ind_id, 100 + i);
 					int archetype = (int)DRANOVAN_IndicatorValue(ind_id, 500 + i);
-					double y = ptsi + pts * i;
+					double y = lowPrice + binHeight * i;
 					int dx = (int)(val * x); if (dx < 1) { dx = 1; }
 					switch (archetype)
 					{
@@ -180,21 +180,21 @@ namespace NinjaTrader.NinjaScript.Indicators
 						case 2: red = 0; grn = 255; blu = 255; break;
 						default: red = 0; grn = 0; blu = 255; break;
 					}
-					int y1, y2;
+					int endBarsAgo, startBarsAgo;
 					if (Bar1 < Bar2)
 					{
-						y1 = Bar1 + dx;
-						y2 = Bar1;
+						endBarsAgo = Bar1 + dx;
+						startBarsAgo = Bar1;
 					}
 					else
 					{
-						y1 = Bar1;
-						y2 = Bar1 - dx;
+						endBarsAgo = Bar1;
+						startBarsAgo = Bar1 - dx;
 					}
 					System.Windows.Media.Brush penbrush;
 					penbrush = new SolidColorBrush(System.Windows.Media.Color.FromRgb((byte)red, (byte)grn, (byte)blu));
 					penbrush.Freeze();
-					Draw.Line(this, i.ToString(), false, y2, y, y1, y, penbrush, DashStyleHelper.Solid, 1);
+					Draw.Line(this, i.ToString(), false, startBarsAgo, y, endBarsAgo, y, penbrush, DashStyleHelper.Solid, 1);
 				}
 			}
 
