@@ -157,7 +157,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 				NinjaTrader.NinjaScript.NinjaScript.Log(err_str, LogLevel.Error);
 			}
 
-			// Rebuilds every bin on each tick once the historical draw has happened, using the
+			// Rebuilds every bin on each tick once the study has reached Transition, using the
 			// same layout rules as the initial draw, when there are bars back to both offsets.
 			if (hasTransitioned && CurrentBar >= Math.Max(Bar1, Bar2))
 			{
